@@ -1,0 +1,4 @@
+/// <summary>
+/// Handler that receives a chosen dialog line, as used by OnDialogFinish.
+/// </summary>
+public delegate void DialogLineChosenEvent(DialogLine line);

@@ -10,7 +10,7 @@ using System;
 public class DialogFinishingLine : DialogLine {
 	public object Value;
 
-	public DialogFinishingLine(DialogLineOwner owner, string content, object value) : base(owner, content, null) {
+	public DialogFinishingLine(DialogLineOwner owner, string content, object value) : base(owner, content, (DialogLine)null) {
 		this.Value = value;
 	}
 

@@ -117,6 +117,7 @@ public class MenuActions : MonoBehaviour {
 	/// </summary>
 	void HideMenu()
 	{
+		menuIsVisible=false;
 		Time.timeScale=1;
 		MenuCanvas.SetActive(false);
 		ButtonCanvas.SetActive(false);
@@ -126,15 +127,13 @@ public class MenuActions : MonoBehaviour {
 	
 	void ShowMenu()
 	{
+		menuIsVisible=true;
 		Time.timeScale=0;
 		MenuCanvas.SetActive(true);
 		ButtonCanvas.SetActive(true);
 		Cursor.visible=true;
 	}
 	
-	/// <summary>
-	/// Only ToggleMenu sets this. The other show and hide paths leave it unchanged.
-	/// </summary>
 	bool menuIsVisible;
 	public void ToggleMenu()
 	{

@@ -1,0 +1,126 @@
+// Stand-in for the Unity engine: 2D physics in the fixed step. Bodies move by their forces and drag;
+// every collider is a circle, and overlapping colliders get trigger messages.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum ForceMode2D { Force, Impulse }
+
+	public class Collider : Component { }
+
+	public class Collider2D : Behaviour
+	{
+		internal virtual float Radius { get { return 0.5f; } }
+	}
+
+	public class CircleCollider2D : Collider2D
+	{
+		public float radius = 0.5f;
+
+		internal override float Radius
+		{
+			get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)); }
+		}
+	}
+
+	public class Rigidbody2D : Component
+	{
+		public float mass = 1;
+		public float drag;
+		public float angularDrag = 0.05f;
+		public Vector2 velocity;
+		public float angularVelocity;
+		Vector2 force;
+		float torque;
+
+		float Angle { get { Quaternion q = transform.rotation; return 2 * Mathf.Atan2(q.z, q.w) * Mathf.Rad2Deg; } }
+
+		float Inertia
+		{
+			get
+			{
+				CircleCollider2D circle = GetComponent<CircleCollider2D>();
+				float r = circle != null ? circle.Radius : 0.5f;
+				return Math.Max(0.5f * mass * r * r, 0.0001f);
+			}
+		}
+
+		public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
+		{
+			if (mode == ForceMode2D.Impulse) velocity += f / mass;
+			else force += f;
+		}
+
+		public void AddRelativeForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
+		{
+			AddForce(Quaternion.Euler(0, 0, Angle) * f, mode);
+		}
+
+		public void AddTorque(float t, ForceMode2D mode = ForceMode2D.Force)
+		{
+			if (mode == ForceMode2D.Impulse) angularVelocity += t / Inertia * Mathf.Rad2Deg;
+			else torque += t;
+		}
+
+		internal void Step(float dt)
+		{
+			velocity += force / mass * dt;
+			velocity *= 1 / (1 + dt * drag);
+			angularVelocity += torque / Inertia * Mathf.Rad2Deg * dt;
+			angularVelocity *= 1 / (1 + dt * angularDrag);
+			force = new Vector2(0, 0);
+			torque = 0;
+			Vector3 p = transform.position;
+			transform.position = new Vector3(p.x + velocity.x * dt, p.y + velocity.y * dt, p.z);
+			transform.rotation = Quaternion.Euler(0, 0, Angle + angularVelocity * dt);
+		}
+	}
+
+	public static class Physics2D
+	{
+		static HashSet<Tuple<Collider2D, Collider2D>> touching = new HashSet<Tuple<Collider2D, Collider2D>>();
+
+		internal static void Clear() { touching.Clear(); }
+
+		static bool Live(Collider2D c) { return c != null && c.enabled && c.gameObject.activeInHierarchy; }
+
+		internal static void Step(float dt)
+		{
+			List<GameObject> live = Engine.objects.Where(o => !o.destroyed && o.activeInHierarchy).ToList();
+			foreach (Rigidbody2D body in live.SelectMany(o => o.components).OfType<Rigidbody2D>().ToList()) body.Step(dt);
+			List<Collider2D> colliders = live.SelectMany(o => o.components).OfType<Collider2D>().Where(c => c.enabled).ToList();
+			HashSet<Tuple<Collider2D, Collider2D>> now = new HashSet<Tuple<Collider2D, Collider2D>>();
+			for (int i = 0; i < colliders.Count; i++)
+			{
+				for (int j = i + 1; j < colliders.Count; j++)
+				{
+					Collider2D a = colliders[i], b = colliders[j];
+					if (a.gameObject == b.gameObject) continue;
+					float reach = a.Radius + b.Radius;
+					if (((Vector2)(a.transform.position - b.transform.position)).sqrMagnitude < reach * reach)
+					{
+						now.Add(Tuple.Create(a, b));
+					}
+				}
+			}
+			foreach (Tuple<Collider2D, Collider2D> pair in touching.Where(p => !now.Contains(p)).ToList())
+			{
+				Send(pair.Item1, "OnTriggerExit2D", pair.Item2);
+				Send(pair.Item2, "OnTriggerExit2D", pair.Item1);
+			}
+			foreach (Tuple<Collider2D, Collider2D> pair in now.Where(p => !touching.Contains(p)).ToList())
+			{
+				Send(pair.Item1, "OnTriggerEnter2D", pair.Item2);
+				Send(pair.Item2, "OnTriggerEnter2D", pair.Item1);
+			}
+			touching = now;
+		}
+
+		static void Send(Collider2D to, string message, Collider2D other)
+		{
+			if (Live(to)) to.gameObject.SendMessage(message, other);
+		}
+	}
+}

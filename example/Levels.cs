@@ -129,8 +129,8 @@ public static class Levels
 		Switch<SwitchToAngerScene>(root);
 		GameObject babushka = Character("Babushka", "Babushka", root, dialogs, -15, 0, 3);
 		Add<Rigidbody2D>(babushka, b => b.drag = 5);
-		Add<SmoothFollow>(babushka, f => { f.MaximumDistance = 6; f.BrakingFactor = 0.9f; f.Force = 40; f.enabled = false; });
-		GameObject coler = Character("CaptainColer", "Coler", root, dialogs, 20, 22, 3);
+		Add<SmoothFollow>(babushka, f => { f.MaximumDistance = 3; f.BrakingFactor = 0.9f; f.Force = 40; f.enabled = false; });
+		GameObject coler = Character("CaptainColer", "Coler", root, dialogs, 15, 26, 3);
 		Add<AudioSource>(coler, s => s.clip = Clip("ColerGrumble", 2));
 		GameObject ship = Sprite("Ship", root, 27, 15, 6);
 		Add<Rigidbody2D>(ship, b => b.drag = 2);

@@ -91,17 +91,17 @@ namespace UnityEngine
 			List<GameObject> live = Engine.objects.Where(o => !o.destroyed && o.activeInHierarchy).ToList();
 			foreach (Rigidbody2D body in live.SelectMany(o => o.components).OfType<Rigidbody2D>().ToList()) body.Step(dt);
 			List<Collider2D> colliders = live.SelectMany(o => o.components).OfType<Collider2D>().Where(c => c.enabled).ToList();
+			Vector2[] centers = colliders.Select(c => (Vector2)c.transform.position).ToArray();
+			float[] radii = colliders.Select(c => c.Radius).ToArray();
 			HashSet<Tuple<Collider2D, Collider2D>> now = new HashSet<Tuple<Collider2D, Collider2D>>();
 			for (int i = 0; i < colliders.Count; i++)
 			{
 				for (int j = i + 1; j < colliders.Count; j++)
 				{
-					Collider2D a = colliders[i], b = colliders[j];
-					if (a.gameObject == b.gameObject) continue;
-					float reach = a.Radius + b.Radius;
-					if (((Vector2)(a.transform.position - b.transform.position)).sqrMagnitude < reach * reach)
+					float reach = radii[i] + radii[j];
+					if ((centers[i] - centers[j]).sqrMagnitude < reach * reach && !ReferenceEquals(colliders[i].gameObject, colliders[j].gameObject))
 					{
-						now.Add(Tuple.Create(a, b));
+						now.Add(Tuple.Create(colliders[i], colliders[j]));
 					}
 				}
 			}

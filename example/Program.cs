@@ -116,6 +116,8 @@ public static class Program
 			.Select(s => s.clip.name + " (" + s.name + ", volume " + s.volume.ToString("F2", CultureInfo.InvariantCulture) + ")")
 			.Concat(Live<AudioSource>().SelectMany(s => s.OneShots).Select(c => c.name)).ToList();
 		if (sounds.Count > 0) lines.Add("playing: " + string.Join(" | ", sounds));
+		List<string> particles = Live<ParticleSystem>().Select(p => p.name + (p.enableEmission ? " on, " : " off, ") + p.particleCount + " emitted").ToList();
+		if (particles.Count > 0) lines.Add("particles: " + string.Join(" | ", particles));
 		List<string> seen = Live<Renderer>().Where(r => r.enabled && r.gameObject != player && InView(camera, r.transform.position)
 				&& r.GetComponentInParent<ParallaxStarfield>() == null && r.GetComponent<SpeechBubble>() == null
 				&& !r.name.EndsWith("Sign") && r.name != "WhiteScreen")

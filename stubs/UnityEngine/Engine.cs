@@ -159,7 +159,7 @@ namespace UnityEngine
 			if (!go.asset && !loading && go.activeInHierarchy) Wake(go, true);
 		}
 
-		// Awake, then OnEnable, for each script not woken yet on an active object.
+		// Awake for each script not woken yet on an active object.
 		static void Wake(GameObject go, bool children)
 		{
 			if (go.destroyed || !go.activeInHierarchy) return;
@@ -168,7 +168,6 @@ namespace UnityEngine
 				if (script.awoken || script.destroyed) continue;
 				script.awoken = true;
 				Call(script, "Awake", null);
-				if (script.enabled) Call(script, "OnEnable", null);
 			}
 			if (children) foreach (Transform child in go.transform) Wake(child.gameObject, true);
 		}
@@ -300,10 +299,8 @@ namespace UnityEngine
 			float start = Time.time;
 			WaitForSeconds seconds = wait as WaitForSeconds;
 			AsyncOperation operation = wait as AsyncOperation;
-			Coroutine inner = wait as Coroutine;
 			if (seconds != null) c.ready = () => Time.time >= start + seconds.seconds - 0.0001f;
 			else if (operation != null) c.ready = () => operation.isDone;
-			else if (inner != null) c.ready = () => inner.done;
 			else c.ready = () => true;
 		}
 	}
@@ -318,10 +315,9 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow
+		Space = 32,
+		Alpha1 = 49, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		Keypad1 = 257, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9
 	}
 
 	public static class Input
@@ -330,14 +326,12 @@ namespace UnityEngine
 
 		static string Name(KeyCode key)
 		{
-			if (key >= KeyCode.Alpha0 && key <= KeyCode.Alpha9) return ((int)(key - KeyCode.Alpha0)).ToString();
-			if (key >= KeyCode.Keypad0 && key <= KeyCode.Keypad9) return "[" + (int)(key - KeyCode.Keypad0) + "]";
-			if (key >= KeyCode.UpArrow) return key.ToString().Replace("Arrow", "").ToLowerInvariant();
+			if (key >= KeyCode.Alpha1 && key <= KeyCode.Alpha9) return (key - KeyCode.Alpha1 + 1).ToString();
+			if (key >= KeyCode.Keypad1 && key <= KeyCode.Keypad9) return "[" + (key - KeyCode.Keypad1 + 1) + "]";
 			return key.ToString().ToLowerInvariant();
 		}
 
 		public static bool GetKey(string name) { return Engine.Held.Contains(name); }
-		public static bool GetKey(KeyCode key) { return GetKey(Name(key)); }
 		public static bool GetKeyDown(string name) { return Engine.Held.Contains(name) && !Engine.heldBefore.Contains(name); }
 		public static bool GetKeyDown(KeyCode key) { return GetKeyDown(Name(key)); }
 		public static bool GetMouseButton(int button) { return GetKey("mouse" + button); }

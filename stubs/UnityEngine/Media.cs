@@ -52,13 +52,14 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public float speed = 1;
-		public int state { get; private set; }
-		public float normalizedTime { get; private set; }
+		int state;
+		float stateTime;
 
+		// Puts the layer's state at that point of its time; speed then plays it on.
 		public void Play(int stateNameHash, int layer, float normalizedTime)
 		{
 			state = stateNameHash;
-			this.normalizedTime = normalizedTime;
+			stateTime = normalizedTime;
 		}
 	}
 

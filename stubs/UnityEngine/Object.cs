@@ -29,7 +29,6 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 		public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && IsDead); }
 		public override int GetHashCode() { return base.GetHashCode(); }
-		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		public static void Destroy(Object obj)
 		{
@@ -189,14 +188,13 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return owner; } internal set { owner = value; } }
 		public Transform transform { get { return owner.transform; } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
+		public string tag { get { return owner.tag; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
 
 		internal override bool IsDead { get { return destroyed || ReferenceEquals(owner, null) || owner.destroyed; } }
 
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
-		public Component GetComponent(string type) { return owner.GetComponent(type); }
 		public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
 		public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
 	}
@@ -213,9 +211,9 @@ namespace UnityEngine
 				if (isEnabled == value) return;
 				isEnabled = value;
 				MonoBehaviour script = this as MonoBehaviour;
-				if (script != null && script.awoken && gameObject.activeInHierarchy)
+				if (script != null && script.awoken && !value && gameObject.activeInHierarchy)
 				{
-					Engine.Call(script, value ? "OnEnable" : "OnDisable", null);
+					Engine.Call(script, "OnDisable", null);
 				}
 			}
 		}

@@ -93,13 +93,6 @@ public static class Levels
 		StarPath("StarPathToAnger", root, 0, 25, 4, 0, 20);
 		Add<DenialSceneController>(root, c =>
 		{
-			Laika l = laika.GetComponent<Laika>();
-			c.Cannonball = l.Cannonball;
-			c.LaikaTorso = l.LaikaTorso;
-			c.LaikaFrontLeftLeg = l.LaikaFrontLeftLeg;
-			c.LaikaFrontRightLeg = l.LaikaFrontRightLeg;
-			c.LaikaRearLeftLeg = l.LaikaRearLeftLeg;
-			c.LaikaRearRightLeg = l.LaikaRearRightLeg;
 			c.DialogControllerObject = dialogs;
 			c.Laika = laika;
 			c.LaikaFirstDialog = DialogFile("LaikaFirstDialog");

@@ -119,7 +119,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void EndFrame()
+		static void EndFrame()
 		{
 			while (destroyQueue.Count > 0 || pendingLoads.Count > 0)
 			{

@@ -196,8 +196,8 @@ namespace UnityEngine
 				c.gameObject.components.Remove(c);
 				return;
 			}
-			if (go.activeInHierarchy) Disable(go);
 			foreach (Transform child in go.transform.children.ToList()) Kill(child.gameObject);
+			if (go.activeInHierarchy) Disable(go);
 			go.destroyed = true;
 			foreach (Component c in go.components) c.destroyed = true;
 			if (go.transform.parent != null) go.transform.parent.children.Remove(go.transform);

@@ -11,7 +11,7 @@ namespace UnityEngine
 	public static class Engine
 	{
 		internal static List<GameObject> objects = new List<GameObject>();
-		internal static List<Object> destroyQueue = new List<Object>();
+		internal static List<GameObject> destroyQueue = new List<GameObject>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		internal static bool loading;
 		static List<GameObject> built = new List<GameObject>();
@@ -85,7 +85,7 @@ namespace UnityEngine
 			Time.time += Time.deltaTime;
 			foreach (MonoBehaviour script in Scripts().Where(s => !s.started).ToList())
 			{
-				if (script.IsDead || !script.enabled || !script.gameObject.activeInHierarchy) continue;
+				if (!Runs(script)) continue;
 				script.started = true;
 				Call(script, "Start", null);
 			}
@@ -115,17 +115,23 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour script in scripts)
 			{
-				if (!script.IsDead && script.enabled && script.gameObject.activeInHierarchy) Call(script, method, null);
+				if (Runs(script)) Call(script, method, null);
 			}
+		}
+
+		// A script runs while it lives, is enabled and its object is active.
+		static bool Runs(MonoBehaviour script)
+		{
+			return !script.IsDead && script.enabled && script.gameObject.activeInHierarchy;
 		}
 
 		static void EndFrame()
 		{
 			while (destroyQueue.Count > 0 || pendingLoads.Count > 0)
 			{
-				List<Object> doomed = destroyQueue.ToList();
+				List<GameObject> doomed = destroyQueue.ToList();
 				destroyQueue.Clear();
-				foreach (Object o in doomed) Kill(o);
+				foreach (GameObject go in doomed) Kill(go);
 				if (pendingLoads.Count > 0)
 				{
 					KeyValuePair<int, bool> load = pendingLoads[0];
@@ -184,18 +190,9 @@ namespace UnityEngine
 			}
 		}
 
-		static void Kill(Object o)
+		static void Kill(GameObject go)
 		{
-			if (o.destroyed) return;
-			GameObject go = o as GameObject;
-			if (go == null)
-			{
-				Component c = (Component)o;
-				if (c is MonoBehaviour && ((MonoBehaviour)c).awoken && ((Behaviour)c).enabled && c.gameObject.activeInHierarchy) Call((MonoBehaviour)c, "OnDisable", null);
-				c.destroyed = true;
-				c.gameObject.components.Remove(c);
-				return;
-			}
+			if (go.destroyed) return;
 			foreach (Transform child in go.transform.children.ToList()) Kill(child.gameObject);
 			if (go.activeInHierarchy) Disable(go);
 			go.destroyed = true;

@@ -30,9 +30,10 @@ namespace UnityEngine
 		public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && IsDead); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 
+		// The scripts destroy whole objects only.
 		public static void Destroy(Object obj)
 		{
-			if (!IsNull(obj)) Engine.destroyQueue.Add(obj);
+			if (!IsNull(obj)) Engine.destroyQueue.Add((GameObject)obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target)

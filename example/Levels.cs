@@ -240,21 +240,22 @@ public static class Levels
 			f.mistColor2 = new Color(0.5f, 0.2f, 0.6f);
 		});
 		GameObject limits = Make("LevelLimits", root);
-		Limit(limits, "TopLimit", LevelLimit.Limits.Top, 0, 90);
-		Limit(limits, "BottomLimit", LevelLimit.Limits.Bottom, 0, -90);
-		Limit(limits, "LeftLimit", LevelLimit.Limits.Left, -90, 0);
-		Limit(limits, "RightLimit", LevelLimit.Limits.Right, 90, 0);
+		Limit(limits, "TopLimit", LevelLimit.Limits.Top, 0, 90, 180, 100);
+		Limit(limits, "BottomLimit", LevelLimit.Limits.Bottom, 0, -90, 180, 100);
+		Limit(limits, "LeftLimit", LevelLimit.Limits.Left, -90, 0, 100, 180);
+		Limit(limits, "RightLimit", LevelLimit.Limits.Right, 90, 0, 100, 180);
 		dialogs = DialogObjects(root, true);
 		Player(dialogs, 0, 200 * number - 25);
 		Camera(200 * number - 25);
 		return root;
 	}
 
-	static void Limit(GameObject limits, string name, LevelLimit.Limits side, float x, float y)
+	// A wall 100 thick whose inner side is 40 from the centre; the walls meet at the corners.
+	static void Limit(GameObject limits, string name, LevelLimit.Limits side, float x, float y, float width, float height)
 	{
 		GameObject limit = Make(name, limits, x, y);
 		Add<LevelLimit>(limit, l => l.Limit = side);
-		Circle(limit, 50);
+		Add<BoxCollider2D>(limit, b => b.size = new Vector2(width, height));
 	}
 
 	// The switch into a chapter, in the way up from the last one, below the chapter's bottom limit.
@@ -302,7 +303,8 @@ public static class Levels
 	{
 		GameObject player = Sprite("Player", null, x, y, 2);
 		player.tag = "Player";
-		Add<Rigidbody2D>(player, b => { b.drag = 1; b.angularDrag = 4; });
+		// Top speed 30 / 1.5 = 20 a second: under half of a limit's push of 1 in each fixed step.
+		Add<Rigidbody2D>(player, b => { b.drag = 1.5f; b.angularDrag = 4; });
 		Circle(player, 0.5f);
 		Add<PlayerManager>(player);
 		Add<PlayerMovement>(player, m => { m.acceleration = 30; m.turnSpeed = 2; });

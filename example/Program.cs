@@ -21,6 +21,8 @@ public static class Program
 	{
 		Levels.Register();
 		Application.LoadLevel(0);
+		// The level is built at the end of the first frame, and its scripts start in the second.
+		Engine.Frame();
 		Engine.Frame();
 		Console.WriteLine(Show());
 		string line;

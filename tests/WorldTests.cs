@@ -44,6 +44,15 @@ public class WorldTests
 		Play.Put(Play.Player, -38, 0);
 		Play.Put(Play.Player, -39.5f, 0);
 		Assert.Equal(-38.5f, Play.Player.transform.position.x, 2);
+		// At full speed into RightLimit, and into its corner with TopLimit.
+		foreach (float heading in new[] { -90f, -45f })
+		{
+			Play.Put(Play.Player, 0, 0);
+			Play.Player.transform.rotation = Quaternion.Euler(0, 0, heading);
+			Play.Run("hold w 200");
+			Assert.InRange(Play.Player.transform.position.x, 30, 40);
+			Assert.InRange(Play.Player.transform.position.y, -1, 40);
+		}
 		Play.NoErrors();
 	}
 

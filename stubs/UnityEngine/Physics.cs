@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: 2D physics in the fixed step. Bodies move by their forces and drag;
-// every collider is a circle, and overlapping colliders get trigger messages.
+// colliders are circles or unturned boxes, and overlapping colliders get trigger messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +13,9 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		internal virtual float Radius { get { return 0.5f; } }
+
+		// Half the width and height of a box; none for a circle.
+		internal virtual Vector2? HalfSize { get { return null; } }
 	}
 
 	public class CircleCollider2D : Collider2D
@@ -22,6 +25,16 @@ namespace UnityEngine
 		internal override float Radius
 		{
 			get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y)); }
+		}
+	}
+
+	public class BoxCollider2D : Collider2D
+	{
+		public Vector2 size = new Vector2(1, 1);
+
+		internal override Vector2? HalfSize
+		{
+			get { Vector3 s = transform.lossyScale; return new Vector2(Math.Abs(size.x * s.x) / 2, Math.Abs(size.y * s.y) / 2); }
 		}
 	}
 
@@ -93,13 +106,13 @@ namespace UnityEngine
 			List<Collider2D> colliders = live.SelectMany(o => o.components).OfType<Collider2D>().Where(c => c.enabled).ToList();
 			Vector2[] centers = colliders.Select(c => (Vector2)c.transform.position).ToArray();
 			float[] radii = colliders.Select(c => c.Radius).ToArray();
+			Vector2?[] halves = colliders.Select(c => c.HalfSize).ToArray();
 			HashSet<Tuple<Collider2D, Collider2D>> now = new HashSet<Tuple<Collider2D, Collider2D>>();
 			for (int i = 0; i < colliders.Count; i++)
 			{
 				for (int j = i + 1; j < colliders.Count; j++)
 				{
-					float reach = radii[i] + radii[j];
-					if ((centers[i] - centers[j]).sqrMagnitude < reach * reach && !ReferenceEquals(colliders[i].gameObject, colliders[j].gameObject))
+					if (Overlap(centers[i], halves[i], radii[i], centers[j], halves[j], radii[j]) && !ReferenceEquals(colliders[i].gameObject, colliders[j].gameObject))
 					{
 						now.Add(Tuple.Create(colliders[i], colliders[j]));
 					}
@@ -116,6 +129,18 @@ namespace UnityEngine
 				Send(pair.Item2, "OnTriggerEnter2D", pair.Item1);
 			}
 			touching = now;
+		}
+
+		// Circles by their radii; a box against a box by its sides, and against a circle by its nearest point.
+		static bool Overlap(Vector2 a, Vector2? halfA, float radiusA, Vector2 b, Vector2? halfB, float radiusB)
+		{
+			if (halfA == null && halfB != null) return Overlap(b, halfB, radiusB, a, halfA, radiusA);
+			Vector2 d = b - a;
+			if (halfA == null) return d.sqrMagnitude < (radiusA + radiusB) * (radiusA + radiusB);
+			Vector2 half = halfA.Value;
+			if (halfB != null) return Math.Abs(d.x) < half.x + halfB.Value.x && Math.Abs(d.y) < half.y + halfB.Value.y;
+			Vector2 nearest = new Vector2(Mathf.Clamp(d.x, -half.x, half.x), Mathf.Clamp(d.y, -half.y, half.y));
+			return (d - nearest).sqrMagnitude < radiusB * radiusB;
 		}
 
 		static void Send(Collider2D to, string message, Collider2D other)

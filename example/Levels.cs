@@ -327,7 +327,7 @@ public static class Levels
 
 	static void Camera(float y)
 	{
-		GameObject camera = Make("Main Camera", null, 0, y);
+		GameObject camera = Make("Main Camera");
 		camera.transform.position = new Vector3(0, y, -10);
 		camera.tag = "MainCamera";
 		Add<Camera>(camera, c => c.orthographicSize = 20);

@@ -19,11 +19,7 @@ public static class Program
 
 	public static void Main()
 	{
-		Levels.Register();
-		Application.LoadLevel(0);
-		// The level is built at the end of the first frame, and its scripts start in the second.
-		Engine.Frame();
-		Engine.Frame();
+		Load(Levels.Order[0]);
 		Console.WriteLine(Show());
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
@@ -32,6 +28,17 @@ public static class Program
 			Run(line);
 			Console.WriteLine(Show());
 		}
+	}
+
+	// Starts the game afresh at the level. The level is built at the end of the first frame, and its
+	// scripts start in the second.
+	public static void Load(string level)
+	{
+		Engine.Reset();
+		Levels.Register();
+		Application.LoadLevel(level);
+		Engine.Frame();
+		Engine.Frame();
 	}
 
 	public static void Run(string line)

@@ -77,7 +77,7 @@ public class DialogTests
 	[Fact]
 	public void TheOldPanelShowsTheOtherSpeakerFirstAndHandsOnAFinishingLinesValue()
 	{
-		Play.Load("MainMenu");
+		Program.Load("MainMenu");
 		GameObject player = new GameObject("Player") { tag = "Player" };
 		GameObject other = new GameObject("Other");
 		other.transform.position = new Vector3(10, 0, 0);

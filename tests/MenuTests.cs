@@ -10,7 +10,7 @@ public class MenuTests
 	[Fact]
 	public void TheIntroPlaysItsClipInPartsShowsTheLogoAfterTwelveSecondsAndAKeyOpensTheMenu()
 	{
-		Play.Load("Intro");
+		Program.Load("Intro");
 		AudioSource clip = Play.Find("IntroHack").GetComponent<AudioSource>();
 		Assert.Null(Play.Find("Logo"));
 		Assert.Null(Play.Find("FakeUI"));
@@ -31,7 +31,7 @@ public class MenuTests
 	[Fact]
 	public void TheMenuStartsTheGameSetsVolumesAndMouseControlAndPausesWithEscape()
 	{
-		Play.Load("MainMenu");
+		Program.Load("MainMenu");
 		AudioManager audio = Play.Find("AudioManager").GetComponent<AudioManager>();
 		Assert.Equal(new[] { "MenuTheme" }, Play.Playing);
 		Assert.False(Play.Find("ResumeButton").GetComponent<Button>().interactable);
@@ -72,7 +72,7 @@ public class MenuTests
 	[Fact]
 	public void TheOpeningStoryPlaysItsSongAndAKeyLoadsDenial()
 	{
-		Play.Load("MainMenu");
+		Program.Load("MainMenu");
 		Play.Run("click StartGameButton", "wait 1");
 		Assert.Equal(new[] { "OpeningTheme" }, Play.Playing);
 		Play.Run("hold w");
@@ -106,7 +106,7 @@ public class MenuTests
 	[Fact]
 	public void TheAudioManagerFadesTheOldSongOutWhileTheNewOnePlaysOnTheFreeSource()
 	{
-		Play.Load("MainMenu");
+		Program.Load("MainMenu");
 		AudioManager audio = Play.Find("AudioManager").GetComponent<AudioManager>();
 		AudioSource song = Play.Find("GameManager").GetComponent<AudioSource>();
 		Assert.Same(song.clip, audio.AudioSource1.clip);
@@ -145,7 +145,7 @@ public class MenuTests
 	[Fact]
 	public void AClickThenTheCursorOverTheObjectRemovesIt()
 	{
-		Play.Load("MainMenu");
+		Program.Load("MainMenu");
 		GameObject target = new GameObject("Target");
 		target.AddComponent<ClickTest>();
 		Play.Run("wait 0.1");

@@ -9,19 +9,10 @@ using Xunit;
 // Plays the game as the example does: its levels, its typed commands.
 static class Play
 {
-	public static void Load(string level)
-	{
-		Engine.Reset();
-		Levels.Register();
-		Application.LoadLevel(level);
-		Engine.Frame();
-		Engine.Frame();
-	}
-
 	// A chapter chosen in the menu, after the opening story.
 	public static void Chapter(string level)
 	{
-		Load("MainMenu");
+		Program.Load("MainMenu");
 		Run("click ChooseSceneButton", "click " + level + "Button", "hold space", "wait 0.1");
 	}
 

@@ -29,6 +29,9 @@ namespace UnityEngine
 
 		public static IEnumerable<GameObject> Objects { get { return objects.Where(o => !o.destroyed); } }
 
+		// The objects in the scene that are active, with their parents.
+		internal static IEnumerable<GameObject> Active { get { return Objects.Where(o => o.activeInHierarchy); } }
+
 		// Starts over with no objects and no levels: for a new run of the game in the same process.
 		public static void Reset()
 		{
@@ -98,7 +101,7 @@ namespace UnityEngine
 			Each(running, "Update");
 			RunCoroutines();
 			Each(running, "LateUpdate");
-			foreach (AudioSource source in objects.Where(o => !o.destroyed).SelectMany(o => o.components).OfType<AudioSource>())
+			foreach (AudioSource source in Objects.SelectMany(o => o.components).OfType<AudioSource>())
 			{
 				source.Advance(Time.fixedDeltaTime);
 			}
@@ -108,7 +111,7 @@ namespace UnityEngine
 
 		static IEnumerable<MonoBehaviour> Scripts()
 		{
-			return objects.Where(o => !o.destroyed && o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().Where(s => s.awoken);
+			return Active.SelectMany(o => o.components).OfType<MonoBehaviour>().Where(s => s.awoken);
 		}
 
 		static void Each(List<MonoBehaviour> scripts, string method)

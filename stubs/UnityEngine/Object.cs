@@ -60,8 +60,7 @@ namespace UnityEngine
 
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			return Engine.objects.Where(o => !o.destroyed && o.activeInHierarchy)
-				.SelectMany(o => o.components).Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+			return Engine.Active.SelectMany(o => o.components).Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
 		}
 	}
 
@@ -162,9 +161,8 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			string[] parts = name.Trim('/').Split('/');
-			foreach (GameObject go in Engine.objects)
+			foreach (GameObject go in Engine.Active)
 			{
-				if (go.destroyed || !go.activeInHierarchy) continue;
 				Transform t = go.transform;
 				int i = parts.Length - 1;
 				while (i >= 0 && t != null && t.name == parts[i])
@@ -179,7 +177,7 @@ namespace UnityEngine
 
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
-			return Engine.objects.FirstOrDefault(o => !o.destroyed && o.activeInHierarchy && o.tag == tag);
+			return Engine.Active.FirstOrDefault(o => o.tag == tag);
 		}
 	}
 

@@ -101,7 +101,7 @@ namespace UnityEngine
 
 		internal static void Step(float dt)
 		{
-			List<GameObject> live = Engine.objects.Where(o => !o.destroyed && o.activeInHierarchy).ToList();
+			List<GameObject> live = Engine.Active.ToList();
 			foreach (Rigidbody2D body in live.SelectMany(o => o.components).OfType<Rigidbody2D>().ToList()) body.Step(dt);
 			List<Collider2D> colliders = live.SelectMany(o => o.components).OfType<Collider2D>().Where(c => c.enabled).ToList();
 			Vector2[] centers = colliders.Select(c => (Vector2)c.transform.position).ToArray();

@@ -20,6 +20,7 @@ public class AudioManager : MonoBehaviour
 		if (FindObjectsOfType(GetType()).Length > 1)
 		{
 			Destroy(gameObject);
+			return;
 		}
 		
 		DontDestroyOnLoad (transform.gameObject);

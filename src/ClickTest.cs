@@ -12,7 +12,12 @@ public class ClickTest : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-	
+        // A click seen here is remembered until the cursor is over this object, which then
+        // deactivates.
+        if (Input.GetMouseButtonDown(0))
+        {
+            LeftMouseButtonClicked = true;
+        }
 	}
 
     void OnMouseOver()
@@ -21,16 +26,6 @@ public class ClickTest : MonoBehaviour
         {
             LeftMouseButtonClicked = false;
             gameObject.SetActive(false);
-        }
-    }
-
-    void FixedUpdate()
-    {
-        // A click seen here is remembered until the cursor is over this object, which then
-        // deactivates.
-        if (Input.GetMouseButtonDown(0))
-        {
-            LeftMouseButtonClicked = true;
         }
     }
 }

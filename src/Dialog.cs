@@ -68,10 +68,11 @@ public class Dialog {
 	// Searches through the DialogLineChildren of the current lines to find all possible dialog lines.
 	private void Search(DialogLine line, ICollection<DialogLine> handledLines) {
 		if (!handledLines.Contains(line)) {
-			foreach (DialogLine childLine in line.Children) {
+			// Marked before its children, so a link back to an earlier line ends the search.
+			handledLines.Add(line);
+			foreach (DialogLine childLine in line.Children ?? new List<DialogLine>()) {
 				Search(childLine, handledLines);
 			}
-			handledLines.Add(line);
 		}
 	}
 
@@ -134,8 +135,9 @@ public class Dialog {
 			if (line != null && line.Length > 0) {
 				// parse line with index and format <Owner>: <Content>
 				int colonIndex = line.IndexOf (':');
-				// A line with content but no colon ends the line block, and that line is consumed.
+				// A line with content but no colon ends the line block, and is read again as a link.
 				if (colonIndex < 0) {
+					i--;
 					break;
 				}
 

@@ -84,7 +84,9 @@ public class DialogController : MonoBehaviour {
 		set {
 			if (_NPCObjects != null) {
 				foreach (GameObject obj in _NPCObjects) {
-					Characters.Remove(obj);
+					if (obj != null) {
+						Characters.Remove(obj);
+					}
 				}
 			}
 
@@ -112,8 +114,8 @@ public class DialogController : MonoBehaviour {
 				float closestDistance = Mathf.Infinity;
 				int closestNPCIndex = -1;
 				for (int i = 0; i < NPCObjects.Length; i++) {
-					Conversationalist npc = Characters [NPCObjects[i]];
-					if (npc.Dialog != null)
+					Conversationalist npc = NPCObjects[i] != null ? Characters [NPCObjects[i]] : null;
+					if (npc != null && npc.Dialog != null)
 					{
 						Vector3 npcPosition = NPCObjects [i].GetComponent<Transform>().position;
 						float currentDistance = Vector3.Distance (playerPosition, npcPosition);
@@ -216,6 +218,9 @@ public class DialogController : MonoBehaviour {
 				}
 			}
 		}
+		else if (this.InteractionSign != null) {
+			HideInteractionSign ();
+		}
 	}
 
 	// Use this for initialization.
@@ -255,6 +260,7 @@ public class DialogController : MonoBehaviour {
 
 		// Checks to see if any of the the key codes for dialog selections have been pressed.
 		for (int i = 0; i < SelectionKeys.Length && i < SelectionKeysDown.Length; i++) {
+			SelectionKeysDown[i] = false;
 			foreach (KeyCode keyCode in SelectionKeys[i]) {
 				if (Input.GetKeyDown(keyCode)) {
 					SelectionKeysDown[i] = true;
@@ -308,8 +314,8 @@ public class DialogController : MonoBehaviour {
 	// name of the dialog assuming that less than 10 lines are present.
 	void HandleSelectionKeysDown() {
 		if (DialogActive) {
-			// A latched key beyond the shown choices stays true, so it can fire later when more
-			// choices appear.
+			// A key beyond the shown choices does nothing; keys count only in the frame they are
+			// pressed.
 			for (int i = 0; i < SelectionKeysDown.Length && i < CurrentLines.Count; i++) {
 				if (SelectionKeysDown[i]) {
 					SelectionKeysDown[i] = false;
@@ -569,7 +575,9 @@ public class DialogController : MonoBehaviour {
 		if (selectedLine == null) {
 			// At the start of the dialog, no line is selected.
 			List<DialogLine> temporaryCollection = new List<DialogLine>();
-			temporaryCollection.Add (Dialog.FirstDialogLine);
+			if (Dialog.FirstDialogLine != null) {
+				temporaryCollection.Add (Dialog.FirstDialogLine);
+			}
 
 			CurrentLines = temporaryCollection;
 		} else {

@@ -92,7 +92,7 @@ public class DialogLine
 
         return this.Owner.Equals(line.Owner) &&
                     this.Content.Equals(line.Content) &&
-                    this.Children.Equals(line.Children);
+                    object.Equals(this.Children, line.Children);
     }
 
     public override int GetHashCode()

@@ -18,6 +18,7 @@ public class GameManager : MonoBehaviour {
         if (FindObjectsOfType(GetType()).Length > 1)
         {
             Destroy(gameObject);
+            return;
         }
         DontDestroyOnLoad(transform.gameObject);
     }

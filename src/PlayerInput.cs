@@ -74,13 +74,10 @@ public class PlayerInput : MonoBehaviour {
 		}
 		
 		// Only InteractKey1 triggers interaction; there is no second interact key.
+		// The press is kept until the next physics step uses it.
 		if(Input.GetKeyDown(InteractKey1))
 		{
 			playerInteractRequested=true;
-		}
-		else
-		{
-			playerInteractRequested=false;
 		}
 		if(Input.GetKeyDown("escape"))
 		{
@@ -109,6 +106,7 @@ public class PlayerInput : MonoBehaviour {
 		}
 		if(playerInteractRequested)
 		{
+			playerInteractRequested=false;
 			playerInteract.Interact();
 		}
 	}

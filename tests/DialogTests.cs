@@ -20,6 +20,11 @@ public class DialogTests
 		dialog.AdvanceDialog(no);
 		Assert.Empty(dialog.CurrentDialogLines);
 		Assert.Throws<ArgumentException>(() => dialog.AdvanceDialog(no));
+
+		// A link back to an earlier line.
+		Dialog again = Dialog.Parse("Ann\nAnn: Again?\nAnn: Yes\n\n0 -> 1\n1 -> 0\n");
+		Assert.Equal(2, again.DialogLines.Count);
+		Assert.Same(again.FirstDialogLine, again.FirstDialogLine.Children[0].Children[0]);
 	}
 
 	[Fact]
@@ -43,7 +48,8 @@ public class DialogTests
 		Play.Run("wait 0.1");
 		Assert.Equal(new Vector3(0, 6.5f, 0), Play.Find("InteractionSign").transform.position);
 		Cursor.visible = false;
-		Play.Run("hold space");
+		// A number key pressed before the dialog does not skip its first line.
+		Play.Run("hold 1", "hold space");
 		Assert.True(Play.Frozen && Cursor.visible);
 		Assert.Equal(new[] { "Hello there. Do you like the stars?" }, Play.Bubbles);
 		Play.Run("hold 1");
@@ -67,6 +73,9 @@ public class DialogTests
 		DialogLine last = null;
 		level.OnDialogStart += () => started++;
 		level.OnDialogFinish += line => last = line;
+		// The characters given again, with an empty slot, twice.
+		GameObject[] characters = { level.NPCObjects[0], null };
+		for (int i = 0; i < 2; i++) Play.Find("DialogController").GetComponent<DialogController>().Initialize(level.PlayerObject, characters, level.InteractionSign, 15);
 		Play.Put(Play.Player, 0, 4);
 		Play.Run("wait 0.1", "click InteractionSign");
 		Assert.Equal(1, started);
@@ -119,5 +128,11 @@ public class DialogTests
 		controller.HideDialog();
 		Assert.Null(result);
 		Assert.False(controller.DialogVisible);
+
+		// A dialog that holds a finishing line: its lines, and advancing to it.
+		Dialog dialog = new Dialog(first);
+		Assert.Equal(3, dialog.DialogLines.Count);
+		dialog.AdvanceDialog(end);
+		Assert.Null(dialog.CurrentDialogLines);
 	}
 }

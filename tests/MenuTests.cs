@@ -151,6 +151,8 @@ public class MenuTests
 		Play.Run("wait 0.1");
 		target.SendMessage("OnMouseOver");
 		Assert.True(target.activeSelf);
+		// Time stopped: a frame with no physics step.
+		Time.timeScale = 0;
 		Play.Run("click Target");
 		Assert.False(target.activeSelf);
 	}

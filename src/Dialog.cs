@@ -70,8 +70,10 @@ public class Dialog {
 		if (!handledLines.Contains(line)) {
 			// Marked before its children, so a link back to an earlier line ends the search.
 			handledLines.Add(line);
-			foreach (DialogLine childLine in line.Children ?? new List<DialogLine>()) {
-				Search(childLine, handledLines);
+			if (line.HasChildren()) {
+				foreach (DialogLine childLine in line.Children) {
+					Search(childLine, handledLines);
+				}
 			}
 		}
 	}

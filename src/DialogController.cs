@@ -21,7 +21,7 @@ public class DialogController : MonoBehaviour {
 	private Dictionary<GameObject, Conversationalist> Characters = new Dictionary<GameObject, Conversationalist>();
 	private Dictionary<GameObject, float> CharacterSizes = new Dictionary<GameObject, float>();
 	// The height of the Speech Bubbles that are going to appear above characters. Because of arbitrary prefab size, will modify for game.
-	private float MagicNumber = 2f;
+	private float SpeechBubbleHeight = 2f;
 	// The size of Speech Bubbles.
 	private float SpeechBubbleDiameter;
 	// Indicates whether or not the dialog is active. During the active dialog period, a player cannot speak to
@@ -231,17 +231,16 @@ public class DialogController : MonoBehaviour {
 	// Initializes the keys used to select different dialog options. Currently only 9 options will be shown, starting from key code 1,
 	// which corresponds to keypad 1 and keyboard 1. 
 	void InitializeSelectionKeys() {
-		// The names are swapped: the first holds the top-row digit key and the second the keypad
-		// key. Each row pairs both keys for choice i + 1.
-		KeyCode keyPadBaseValue = KeyCode.Alpha1;
-		KeyCode keyboardBaseValue = KeyCode.Keypad1;
+		// Each row pairs both keys for choice i + 1.
+		KeyCode keyboardBaseValue = KeyCode.Alpha1;
+		KeyCode keyPadBaseValue = KeyCode.Keypad1;
 		int maxLines = 9;
 
 		this.SelectionKeys = new KeyCode[maxLines][];
 		for (int i = 0; i < maxLines && i < 10; i++) {
 			this.SelectionKeys [i] = new KeyCode[2];
-			this.SelectionKeys [i] [0] = keyPadBaseValue + i;
-			this.SelectionKeys [i] [1] = keyboardBaseValue + i;
+			this.SelectionKeys [i] [0] = keyboardBaseValue + i;
+			this.SelectionKeys [i] [1] = keyPadBaseValue + i;
 		}
 
 		this.SelectionKeysDown = new bool[maxLines];
@@ -503,7 +502,7 @@ public class DialogController : MonoBehaviour {
 				// Spreads active bubbles around the player. With 3 active and a diameter of 2, the
 				// x offsets are -2, 0 and 2.
 				Vector3 xOffsetFromPlayer = SpeechBubbleDiameter * (j - (numActive - 1) / 2f) * Vector3.right;
-				float totalHeightOffset = heightOffset + MagicNumber;
+				float totalHeightOffset = heightOffset + SpeechBubbleHeight;
 				Vector3 offset = new Vector3 (0, totalHeightOffset, 0) + xOffsetFromPlayer;
 				UpdateSpeechBubblePositionWithOffset (speechBubbleTransform, playerTransform, offset);
 			}
@@ -516,7 +515,7 @@ public class DialogController : MonoBehaviour {
 					Transform speechBubbleTransform = npc.GetComponent<Conversationalist> ().SpeechBubbles [0].GetComponent<Transform> ();
 					float heightOffset = this.CharacterSizes.ContainsKey (npc) ? this.CharacterSizes [npc] : 0;
 					Vector3 direction = (npc.GetComponent<Transform> ().position - center).normalized;
-					Vector3 offset = (heightOffset + MagicNumber) * Vector3.up;
+					Vector3 offset = (heightOffset + SpeechBubbleHeight) * Vector3.up;
 					UpdateSpeechBubblePositionWithOffset (speechBubbleTransform, npc.GetComponent<Transform> (), offset);
 				}
 			}

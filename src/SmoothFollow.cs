@@ -30,8 +30,8 @@ public class SmoothFollow : MonoBehaviour {
 	void FixedUpdate ()
 	{
 		Vector3 targetPosition = Target.GetComponent<Transform>().position;
-		Transform myPosition = gameObject.GetComponent<Transform>();
-        Vector3 currentPosition = myPosition.position;
+		Transform myTransform = gameObject.GetComponent<Transform>();
+        Vector3 currentPosition = myTransform.position;
 
         float distance = Vector3.Distance(currentPosition, targetPosition);
 

@@ -55,7 +55,6 @@ public class AudioManager : MonoBehaviour
 			previousSource.Stop();
 
 			StopCoroutine("FadeOut");
-			StopCoroutine("FadeOut");
 		}
 		
 		currentSource.clip = NewSong.clip;

@@ -299,8 +299,7 @@ public class DialogController : MonoBehaviour {
         	GameObject npc = ClosestNPCWithDialog;
 
         	if (npc != null) {
-            	// Looks up the nearest NPC a second time. The result is the same within a frame.
-            	Characters[ClosestNPCWithDialog].StartDialog();
+            	Characters[npc].StartDialog();
         	}
         }
         else if (CurrentLines != null && CurrentLines.Count == 1)
@@ -497,7 +496,6 @@ public class DialogController : MonoBehaviour {
 				GameObject speechBubble = speechBubbles [j];
 				Transform speechBubbleTransform = speechBubble.GetComponent<Transform> ();
 
-				Vector3 direction = (playerTransform.position - center).normalized;
 				float heightOffset = this.CharacterSizes.ContainsKey (PlayerObject) ? this.CharacterSizes [PlayerObject] : 0;
 				// Spreads active bubbles around the player. With 3 active and a diameter of 2, the
 				// x offsets are -2, 0 and 2.
@@ -514,7 +512,6 @@ public class DialogController : MonoBehaviour {
 					// Every NPC needs at least one speech bubble, or this throws.
 					Transform speechBubbleTransform = npc.GetComponent<Conversationalist> ().SpeechBubbles [0].GetComponent<Transform> ();
 					float heightOffset = this.CharacterSizes.ContainsKey (npc) ? this.CharacterSizes [npc] : 0;
-					Vector3 direction = (npc.GetComponent<Transform> ().position - center).normalized;
 					Vector3 offset = (heightOffset + SpeechBubbleHeight) * Vector3.up;
 					UpdateSpeechBubblePositionWithOffset (speechBubbleTransform, npc.GetComponent<Transform> (), offset);
 				}

@@ -49,7 +49,7 @@ public class Laika : MonoBehaviour {
 				diff = new Vector3(diff.y, -diff.x, 0.0f);
 				diff.Normalize();
 				this.cannonball = (GameObject)Instantiate(this.Cannonball, this.transform.position + diff * 50.0f, Quaternion.identity);
-				this.cannonball.GetComponent<Rigidbody2D>().AddRelativeForce((Vector2)(diff * -2000.0f));
+				this.cannonball.GetComponent<Rigidbody2D>().AddRelativeForce(diff * -2000.0f);
 			}
 		}
 

@@ -66,7 +66,7 @@ public class PlayerMovement : MonoBehaviour
 				screenPoint=new Vector3(Screen.width/2,Screen.height/2);
 				speed=5f;
 			}
-			Vector2 direction=(Vector2)(mousePosition-screenPoint);
+			Vector2 direction=mousePosition-screenPoint;
 			// The angle is measured from +x. Subtracting 90 turns local up toward the mouse, so a
 			// mouse straight above gives 0.
 			float angle=Mathf.Atan2(direction.y,direction.x)*Mathf.Rad2Deg;

@@ -27,7 +27,7 @@ public class SphereInteraction : MonoBehaviour, IInteractable
 	public void Interact()
 	{
 		GameObject player=GameObject.FindGameObjectWithTag("Player");
-		Vector2 direction=(Vector2)(transform.position-player.transform.position);
+		Vector2 direction=transform.position-player.transform.position;
 		GetComponent<Rigidbody2D>().AddForce(direction.normalized*40f, ForceMode2D.Impulse);
 	}
 }

@@ -348,7 +348,7 @@ public class AngerSceneController : MonoBehaviour
 		}
 		else if (lastLine.Content.StartsWith("Yes indeed"))
 		{
-			State = QuestState.SpokeToColer;;
+			State = QuestState.SpokeToColer;
 		}
 		else if (lastLine.Content.StartsWith("Apology accepted"))
 		{
